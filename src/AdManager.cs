@@ -56,9 +56,8 @@ public class AdManager : MonoBehaviour {
 
     public void ShowAdByPercentage (float percentage) {
         float randomNumber = Random.Range (0f, 1f);
-        // With percentage 30 the roll must be at least 0.3, so the ad shows about 70% of the time.
-        // The value is the chance of skipping, not of showing.
-        if (randomNumber >= percentage / 100) {
+        // With percentage 30 the roll must be below 0.3, so the ad shows about 30% of the time.
+        if (randomNumber < percentage / 100) {
             ShowAd ("video");
         }
         Debug.Log (randomNumber);

@@ -21,6 +21,15 @@ public class ScriptTests {
 	}
 
 	[Fact]
+	public void AdShowsByPercentageAndItsCallbackLogsTheOutcome () {
+		AdManager ads = new GameObject ("AdManager").AddComponent<AdManager> ();
+		string always = Capture (() => { for (int i = 0; i < 50; i++) ads.ShowAdByPercentage (100); });
+		Assert.Equal (50, Regex.Matches (always, "Ad shown for zone video").Count);
+		Assert.Equal (50, Regex.Matches (always, "Ad Finished. Rewarding player...").Count);
+		Assert.DoesNotContain ("Ad shown", Capture (() => { for (int i = 0; i < 50; i++) ads.ShowAdByPercentage (0); }));
+	}
+
+	[Fact]
 	public void PlayerPrefsManagerKeepsVolumeTimesPlayedAndLevels () {
 		string file = Path.GetTempFileName ();
 		Environment.SetEnvironmentVariable ("PLAYERPREFS_FILE", file);
