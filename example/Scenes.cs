@@ -11,7 +11,7 @@ static class Scenes {
 	/// <summary>
 	/// The board's points in order: the neighbours, then the jumps as over>landing.
 	/// </summary>
-	internal static readonly string[] Points = {
+	static readonly string[] Points = {
 		"2 3 4 5|2>8 3>9 4>10 5>11", "2 7|2>3 7>13", "0 1 3 8|3>4 8>14", "0 2 4 9|2>1 4>5 9>15",
 		"0 3 5 10|3>2 5>6 10>16", "0 4 6 11|4>3 11>17", "5 12|5>4 12>18", "1 8 13|8>9",
 		"2 7 9 14|2>0 9>10 14>19", "3 8 10 15|3>0 8>7 10>11 15>20", "4 9 11 16|4>0 9>8 11>12 16>21",
