@@ -8,7 +8,7 @@ public class BoardManager : MonoBehaviour {
     public GameObject[] Predator;
     public GameObject[] Prey;
     public GameObject[] Position;
-    private GameObject[] predator;
+    private GameObject[] predators;
     public GameObject popupManager;
     public GameObject TigerIndicator;
     public GameObject GoatIndicator;
@@ -75,7 +75,7 @@ public class BoardManager : MonoBehaviour {
         selectedObject = null;
         killedPreys = 0;
         trappedPredators = 0;
-        predator = new GameObject[3];
+        predators = new GameObject[3];
         SpawnPredators();
         Debug.Log("reset is working");
     }
@@ -219,7 +219,7 @@ public class BoardManager : MonoBehaviour {
         trappedPredators = 0;
         bool blocked = false;
         int x, y;
-        foreach (GameObject p in predator) {
+        foreach (GameObject p in predators) {
             blocked = false;
             Movement m = p.transform.parent.GetComponent<Movement>();
             foreach (int i in m.oneHop) {
@@ -352,18 +352,18 @@ public class BoardManager : MonoBehaviour {
     private void SpawnPredators() {
         // The three tigers always start on positions 0, 3 and 4.
         for (int i = 0; i < 3; i++) {
-            predator[i] = Instantiate(Predator[selectedSprites]);
+            predators[i] = Instantiate(Predator[selectedSprites]);
         }
         
        
-        predator[0].transform.position = Position[0].transform.position;
-        predator[0].transform.SetParent(Position[0].transform);
+        predators[0].transform.position = Position[0].transform.position;
+        predators[0].transform.SetParent(Position[0].transform);
 
-        predator[1].transform.position = Position[3].transform.position;
-        predator[1].transform.SetParent(Position[3].transform);
+        predators[1].transform.position = Position[3].transform.position;
+        predators[1].transform.SetParent(Position[3].transform);
 
-        predator[2].transform.position = Position[4].transform.position;
-        predator[2].transform.SetParent(Position[4].transform);
+        predators[2].transform.position = Position[4].transform.position;
+        predators[2].transform.SetParent(Position[4].transform);
     }
 
     private void PlaySound() {
@@ -383,7 +383,7 @@ public class BoardManager : MonoBehaviour {
     IEnumerator TigerAction() {
         // Any tiger that can capture does so before any difficulty logic runs. The first capture
         // found is taken.
-        foreach (GameObject p in predator) {
+        foreach (GameObject p in predators) {
             Movement m = p.transform.parent.GetComponent<Movement>();
             // The position index is parsed from the parent's name after its first 9 characters, so
             // position objects must keep that naming.
@@ -419,7 +419,7 @@ public class BoardManager : MonoBehaviour {
         // Keeps picking random tiger-and-neighbour pairs until one lands on an empty spot. This
         // never ends if all tigers are trapped, though the game-end check normally runs first.
         while (isPreysTurn == false) {
-            GameObject source = predator[Random.Range(0, 3)].transform.parent.gameObject;
+            GameObject source = predators[Random.Range(0, 3)].transform.parent.gameObject;
             Movement m = source.GetComponent<Movement>();
             int destination = m.oneHop[Random.Range(0, m.oneHop.Length)];
             Debug.Log(int.Parse(source.name.Remove(0, 9)) + "" + destination);
@@ -435,7 +435,7 @@ public class BoardManager : MonoBehaviour {
     /// finally falls back to a random move. Each helper does nothing once the turn has passed.
     /// </summary>
     IEnumerator TigerHardDifficulty() {
-        foreach (GameObject p in predator) {
+        foreach (GameObject p in predators) {
             Movement m = p.transform.parent.GetComponent<Movement>();
             int source = int.Parse(p.transform.parent.name.Remove(0, 9));
             foreach (int i in m.oneHop) {
@@ -444,7 +444,7 @@ public class BoardManager : MonoBehaviour {
                 }
             }
         }
-        foreach (GameObject p in predator) {
+        foreach (GameObject p in predators) {
             Movement m = p.transform.parent.GetComponent<Movement>();
             int source = int.Parse(p.transform.parent.name.Remove(0, 9));
             foreach (int j in m.oneHop) {
@@ -627,7 +627,7 @@ public class BoardManager : MonoBehaviour {
     /// </summary>
     private bool IsMoveActuallySafe(int currentPos, int futurePos) {
         if (HasNearByPredators(futurePos) == true) {
-            foreach (GameObject p in predator) {
+            foreach (GameObject p in predators) {
                 Movement m = p.transform.parent.GetComponent<Movement>();
                 if (m != null) {
                     int x, y;
@@ -735,7 +735,7 @@ public class BoardManager : MonoBehaviour {
     /// tiger can capture there.
     /// </summary>
     private GameObject ReturnDangerousPosition(int preyPosition) {
-        foreach (GameObject p in predator) {
+        foreach (GameObject p in predators) {
             Movement m = p.transform.parent.GetComponent<Movement>();
             if (m != null) {
                 int x, y;
