@@ -30,13 +30,13 @@ public class BoardManager : MonoBehaviour {
     /// Index of the last board position tapped, or -1 when none. The AI also writes it to drive
     /// Select and SpawnPrey.
     /// </summary>
-    private static int isPressed;
+    private static int pressedPosition;
     /// <summary>
     /// Counts half-moves from 2, so the displayed turn number is turnNum / 2. For example, 5 shows
     /// turn 2.
     /// </summary>
     private static int turnNum = 2;
-    private int tempVar = 0;
+    private int targetPosition = 0;
     private float animationSpeed;
     private bool isPreysTurn;
     public static bool AIGoat = false;
@@ -46,12 +46,12 @@ public class BoardManager : MonoBehaviour {
     public AudioClip GoatSound;
     private AudioSource music;
 
-    public static int GetIsPressed() {
-        return isPressed;
+    public static int GetPressedPosition() {
+        return pressedPosition;
     }
 
-    public static void SetIsPressed(int x) {
-        isPressed = x;
+    public static void SetPressedPosition(int x) {
+        pressedPosition = x;
     }
 
     void Awake() {
@@ -69,7 +69,7 @@ public class BoardManager : MonoBehaviour {
         animationSpeed = 0.5f;
         turnNum = 2;
         popupManager.GetComponent<PopupManager>().disableEndGame();
-        isPressed = -1;
+        pressedPosition = -1;
         isPreysTurn = true;
         placedPreys = 0;
         selectedObject = null;
@@ -158,15 +158,15 @@ public class BoardManager : MonoBehaviour {
                     Select("Prey");
                     // The target must be empty and reachable. For a goat only a one-hop move
                     // counts, because checkIfPossible allows jumps only on the tiger's turn.
-                    if (selectedObject && isPressed != -1 && Position[isPressed].transform.childCount == 0 && checkIfPossible(selectedObject.parent.GetComponent<Movement>(), isPressed, false)) {
-                        // Keeps the target index, because isPressed can change from input while
-                        // the move animates.
-                        tempVar = isPressed;
+                    if (selectedObject && pressedPosition != -1 && Position[pressedPosition].transform.childCount == 0 && checkIfPossible(selectedObject.parent.GetComponent<Movement>(), pressedPosition, false)) {
+                        // Keeps the target index, because pressedPosition can change from input
+                        // while the move animates.
+                        targetPosition = pressedPosition;
                         UnHighLightSelectedObject();
-                        yield return StartCoroutine(MoveToPosition(selectedObject, Position[tempVar].transform.position, animationSpeed));
+                        yield return StartCoroutine(MoveToPosition(selectedObject, Position[targetPosition].transform.position, animationSpeed));
                         // checkIfPossible runs again here with destroy set, so a jumped goat is
                         // removed only once the move is committed.
-                        PlaceSelectedObject(tempVar);
+                        PlaceSelectedObject(targetPosition);
 
                         break;
                     }
@@ -190,11 +190,11 @@ public class BoardManager : MonoBehaviour {
         if (AITiger == false) {
             while (isPreysTurn == false) {
                 Select("Predator");
-                if (selectedObject && isPressed != -1 && Position[isPressed].transform.childCount == 0 && checkIfPossible(selectedObject.parent.GetComponent<Movement>(), isPressed, false)) {
-                    tempVar = isPressed;
+                if (selectedObject && pressedPosition != -1 && Position[pressedPosition].transform.childCount == 0 && checkIfPossible(selectedObject.parent.GetComponent<Movement>(), pressedPosition, false)) {
+                    targetPosition = pressedPosition;
                     UnHighLightSelectedObject();
-                    yield return StartCoroutine(MoveToPosition(selectedObject, Position[isPressed].transform.position, animationSpeed));
-                    PlaceSelectedObject(tempVar);
+                    yield return StartCoroutine(MoveToPosition(selectedObject, Position[pressedPosition].transform.position, animationSpeed));
+                    PlaceSelectedObject(targetPosition);
                     break;
                 }
                 yield return null;
@@ -267,11 +267,11 @@ public class BoardManager : MonoBehaviour {
     }
 
     private void Select(string s) {
-        if (isPressed != -1 && Position[isPressed].transform.childCount == 1 && Position[isPressed].transform.GetChild(0).CompareTag(s)) {
+        if (pressedPosition != -1 && Position[pressedPosition].transform.childCount == 1 && Position[pressedPosition].transform.GetChild(0).CompareTag(s)) {
             UnHighLightSelectedObject();
-            selectedObject = Position[isPressed].transform.GetChild(0);
+            selectedObject = Position[pressedPosition].transform.GetChild(0);
             HighLightSelectedObject();
-            Debug.Log(s + " under position " + isPressed + " selected");
+            Debug.Log(s + " under position " + pressedPosition + " selected");
         }
     }
 
@@ -291,7 +291,7 @@ public class BoardManager : MonoBehaviour {
         }
     }
 
-    private bool checkIfPossible(Movement source, int i, bool destory) {
+    private bool checkIfPossible(Movement source, int i, bool destroy) {
         if (checkOneHop(source, i)) {
             return true;
         }
@@ -302,7 +302,7 @@ public class BoardManager : MonoBehaviour {
                 x = p.intArray[0];
                 y = p.intArray[1];
                 if (y == i && Position[x].transform.childCount > 0 && Position[x].transform.GetChild(0).CompareTag("Prey") && Position[y].transform.childCount == 0) {
-                    if (destory == true) {
+                    if (destroy == true) {
                         KillGoat(Position[x]);
                         killedPreys++;
                     }
@@ -335,13 +335,13 @@ public class BoardManager : MonoBehaviour {
     }
 
     private void SpawnPrey() {
-        if (isPressed != -1) {
-            Debug.Log(isPressed);
-            if (Position[isPressed].transform.childCount == 0) {
+        if (pressedPosition != -1) {
+            Debug.Log(pressedPosition);
+            if (Position[pressedPosition].transform.childCount == 0) {
                 GameObject prey = Instantiate(Prey[selectedSprites]);
                 preys.Add(prey);
-                prey.transform.position = Position[isPressed].transform.position;
-                prey.transform.SetParent(Position[isPressed].transform);
+                prey.transform.position = Position[pressedPosition].transform.position;
+                prey.transform.SetParent(Position[pressedPosition].transform);
                 placedPreys++;
                 turnNum++;
                 isPreysTurn = false;
@@ -487,13 +487,13 @@ public class BoardManager : MonoBehaviour {
 
     IEnumerator PerformAction(string obj, int src, int dest) {
         if (Position[src].transform.childCount > 0) {
-            isPressed = src;
+            pressedPosition = src;
             Select(obj);
             // The short pause shows the AI's selection highlight before the piece moves.
             yield return new WaitForSeconds(0.2f);
             UnHighLightSelectedObject();
             yield return StartCoroutine(MoveToPosition(Position[src].transform.GetChild(0), Position[dest].transform.position, animationSpeed));
-            isPressed = dest;
+            pressedPosition = dest;
             PlaceSelectedObject(dest);
             yield break;
         }
@@ -524,7 +524,7 @@ public class BoardManager : MonoBehaviour {
             // in all.
             int pos = Random.Range(0, 23);
             if (Position[pos].transform.childCount == 0) {
-                isPressed = pos;
+                pressedPosition = pos;
                 SpawnPrey();
             }
         }
@@ -533,7 +533,7 @@ public class BoardManager : MonoBehaviour {
     private bool OrderedSafePlacement() {
         for (int i = 0; i < 23; i++) {
             if (isPositionSafeForPrey(i) && Position[i].transform.childCount == 0) {
-                isPressed = i;
+                pressedPosition = i;
                 SpawnPrey();
                 return true;
             }
@@ -548,7 +548,7 @@ public class BoardManager : MonoBehaviour {
                 GameObject dangerousPosition = ReturnDangerousPosition(preyPosition);
                 int spotToBeFilled = int.Parse(dangerousPosition.name.Remove(0, 9));
                 if (isPositionSafeForPrey(spotToBeFilled) && Position[spotToBeFilled].transform.childCount == 0) {
-                    isPressed = spotToBeFilled;
+                    pressedPosition = spotToBeFilled;
                     SpawnPrey();
                     return true;
                 }
@@ -564,7 +564,7 @@ public class BoardManager : MonoBehaviour {
         while (breakToAvoidInfLoop++ < 20) {
             randPos = Random.Range(0, 23);
             if (Position[randPos].transform.childCount == 0 && HasNearByPredators(randPos) == false) {
-                isPressed = randPos;
+                pressedPosition = randPos;
                 SpawnPrey();
                 return true;
             }

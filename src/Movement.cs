@@ -12,7 +12,7 @@ public class Movement : MonoBehaviour {
 	void Start () {
 	}
 	void OnMouseDown(){
-		BoardManager.SetIsPressed(int.Parse(this.gameObject.name.Remove(0,9)));
+		BoardManager.SetPressedPosition(int.Parse(this.gameObject.name.Remove(0,9)));
 	}
 }
 
