@@ -213,28 +213,28 @@ public class BoardManager : MonoBehaviour {
 
     /// <summary>
     /// A tiger is trapped when it has no empty neighbour and no jump over a goat into an empty
-    /// spot. Here blocked really means that the tiger can still move.
+    /// spot.
     /// </summary>
     private void SetPredatorsTrapped() {
         trappedPredators = 0;
-        bool blocked = false;
+        bool canMove = false;
         int x, y;
         foreach (GameObject p in predators) {
-            blocked = false;
+            canMove = false;
             Movement m = p.transform.parent.GetComponent<Movement>();
             foreach (int i in m.oneHop) {
                 if (Position[i].transform.childCount == 0) {
-                    blocked = true;
+                    canMove = true;
                 }
             }
             foreach (MultiDimensionalInt i in m.twoHop) {
                 x = i.intArray[0];
                 y = i.intArray[1];
                 if (Position[x].transform.childCount > 0 && Position[x].transform.GetChild(0).CompareTag("Prey") && Position[y].transform.childCount == 0) {
-                    blocked = true;
+                    canMove = true;
                 }
             }
-            if (blocked == false) {
+            if (canMove == false) {
                 trappedPredators++;
             }
         }
