@@ -392,8 +392,7 @@ public class BoardManager : MonoBehaviour {
                 int x = i.intArray[0];
                 int y = i.intArray[1];
                 if (Position[x].transform.childCount > 0 && Position[x].transform.GetChild(0).CompareTag("Prey") && Position[y].transform.childCount == 0) {
-                    int destination = y;
-                    yield return StartCoroutine(PerformAction("Predator", source, destination));
+                    yield return StartCoroutine(PerformAction("Predator", source, y));
                     yield break;
                 }
             }

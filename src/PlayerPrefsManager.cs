@@ -16,10 +16,9 @@ public class PlayerPrefsManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int i = PlayerPrefs.GetInt("FirstTime");
 		// A missing key reads as 0, so on the first run levels 1 and 4, the first tiger and goat
 		// levels, are seeded as unlocked.
-		if(i != 1){
+		if(PlayerPrefs.GetInt("FirstTime") != 1){
 			PlayerPrefs.SetInt (LEVEL_KEY + "1", 1);
 			PlayerPrefs.SetInt (LEVEL_KEY + "4", 1);
 			PlayerPrefs.SetInt ("FirstTime",1);
@@ -52,8 +51,7 @@ public class PlayerPrefsManager : MonoBehaviour {
 	}
 
 	public static void IncrementTimesPlayed(){
-		int i = PlayerPrefs.GetInt (TIMES_PLAYED);
-		PlayerPrefs.SetInt (TIMES_PLAYED,i+1);
+		PlayerPrefs.SetInt (TIMES_PLAYED,PlayerPrefs.GetInt (TIMES_PLAYED)+1);
 	}
 
 
@@ -70,11 +68,9 @@ public class PlayerPrefsManager : MonoBehaviour {
 		}
 	}
 	public static bool IsLevelUnlocked(int level){
-		int levelValue = PlayerPrefs.GetInt (LEVEL_KEY + level.ToString());
-		bool isLevelUnlocked = (levelValue == 1);
 		// Levels outside 1 to 6 always report locked.
 		if(level <= 6 && level >= 1){
-			return isLevelUnlocked;
+			return PlayerPrefs.GetInt (LEVEL_KEY + level.ToString()) == 1;
 		}
 		else
 		{
